@@ -1,6 +1,7 @@
 using RaldaDor.bsDDEditorApplication.Utils;
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Runtime.CompilerServices;
 
 namespace RaldaDor.bsDDEditorApplication.Entities
@@ -106,7 +107,7 @@ namespace RaldaDor.bsDDEditorApplication.Entities
         /// <summary>
         /// The constructor writes the backing fields directly, so no PropertyChanged events fire
         /// during construction. filePath must not be null because it is shortened here to 50
-        /// characters using the backslash separator.
+        /// characters using the system's directory separator.
         /// </summary>
         public EntityInfoUI(DateTime creationTime, DateTime updateTime, string name, string filePath, string type)
         {
@@ -114,7 +115,7 @@ namespace RaldaDor.bsDDEditorApplication.Entities
             _updateTime = updateTime;
             _name = name;
             _filePath = filePath;
-            _ellipsisFilePath = filePath.EllipsisString(50, '\\');
+            _ellipsisFilePath = filePath.EllipsisString(50, Path.DirectorySeparatorChar);
             _type = type;
         }
 

@@ -227,6 +227,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
             AddProperySetCommand = new RelayCommand(OnAddPropertySet, OnCanAddPropertySet);
             RemoveProperySetCommand = new RelayCommand(OnRemovePropertySet, OnCanRemovePropertySet);
             ChangeSelectionCommand = new RelayCommand(OnTreeViewChangeSelection);
+            LoadPropertiesDataCommand = new RelayCommand((_) => { OnLoadPropertiesInfoAsync(); });
             TerminateCommand = new RelayCommand(OnTerminate);
             ExpandAllTree_1Command = new RelayCommand(OnExpandTree_1All);
             CollapseAllTree_1Command = new RelayCommand(OnCollapseTree_1All);
