@@ -16,6 +16,7 @@ const string help = "help | classes | dictionary [URI [save]] | new LOCATION NAM
 var main = new MainViewModel();
 main.Initialize();
 WizardViewModel wizard = null;
+Task loading = Task.CompletedTask;
 Console.WriteLine($"Dictionary: {main.DictionaryURI}");
 
 string line;
@@ -134,7 +135,8 @@ async Task<bool> Run(string[] w)
                 + $"  Allowed values: {string.Join(", ", p.AvailableValues.Select(v => v.Name))}");
             break;
         case "load":
-            Wizard().LoadPropertiesDataCommand.Execute(null);
+            // The window's command drops the task; it is kept here to print a failed request.
+            loading = Wizard().OnLoadPropertiesInfoAsync();
             break;
         case "stop":
             Wizard().TerminateCommand.Execute(null);
@@ -184,8 +186,15 @@ void OpenWizard(WizardViewModel newWizard)
 
 async Task LoadingEnded()
 {
-    while (wizard != null && wizard.LoadingPropertiesInfo)
-        await Task.Delay(50);
+    try
+    {
+        await loading;
+    }
+    catch (Exception ex)
+    {
+        Console.WriteLine(ex.Message);
+    }
+    loading = Task.CompletedTask;
 }
 
 PropertyUI FindProperty(string[] w)

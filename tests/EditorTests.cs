@@ -133,7 +133,7 @@ namespace RaldaDor.bsDDEditor.Tests
         }
 
         [Fact]
-        public async Task NewEntity_OffersTheClassSetsByFilter()
+        public async Task NewEntity_OffersTheClassSetsByFilter_FailedFetchLeavesNoClass()
         {
             var main = NewProject();
             await main.NewEntityAsync("IfcWall");
@@ -143,6 +143,10 @@ namespace RaldaDor.bsDDEditor.Tests
             Assert.Equal(new[] { "Qto_WallBaseQuantities" }, qto.PropertySetNames);
             Assert.Equal("IfcWall", qto.ClassName);
             Assert.Equal(Dictionary + "/class/IfcWall", qto.Uri);
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => main.NewEntityAsync("IfcUnknown"));
+            Assert.False(main.LoadingClassInfo);
+            Assert.ThrowsAny<Exception>(() => main.GetNewWizardViewModel(Filter.All));
         }
 
         [Fact]
@@ -207,7 +211,7 @@ namespace RaldaDor.bsDDEditor.Tests
         }
 
         [Fact]
-        public async Task LoadDetails_FetchesTickedPropertiesWithProgress()
+        public async Task LoadDetails_FetchesTickedPropertiesWithProgress_FailedRequestEndsLoading()
         {
             WizardViewModel wizard = await NewWizard(NewProject(), Filter.All, "Pset_WallCommon");
             Find(wizard, "FireRating").Selected = false;
@@ -219,6 +223,12 @@ namespace RaldaDor.bsDDEditor.Tests
             Assert.StartsWith("Status of the element", Find(wizard, "Status").Description);
             Assert.False(Find(wizard, "FireRating").DataExtLoaded);
             Assert.False(wizard.AnyPropertyInfoToLoad);
+
+            Find(wizard, "FireRating").Selected = true;
+            Find(wizard, "FireRating").Uri = Dictionary + "/prop/Unknown";
+            await Assert.ThrowsAsync<HttpRequestException>(() => wizard.OnLoadPropertiesInfoAsync());
+            Assert.False(wizard.LoadingPropertiesInfo);
+            Assert.True(wizard.AnyPropertyInfoToLoad);
         }
 
         [Fact]

@@ -266,10 +266,17 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         private async Task LoadClassInfoAsync(string className)
         {
             LoadingClassInfo = true;
-            // If the fetch throws, LoadingClassInfo stays true and _classInfo keeps its previous
-            // value.
-            _classInfo = await IfcClassInfoFactory.CreateAsync(className, DictionaryURI);
-            LoadingClassInfo = false;
+            // If the fetch throws, LoadingClassInfo is still cleared and no earlier class's info
+            // is left for the wizard.
+            _classInfo = null;
+            try
+            {
+                _classInfo = await IfcClassInfoFactory.CreateAsync(className, DictionaryURI);
+            }
+            finally
+            {
+                LoadingClassInfo = false;
+            }
         }
 
         private void Serialize(WizardViewModel wizardViewModel)

@@ -10,6 +10,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace RaldaDor.bsDDEditorApplication.ViewModels
 {
@@ -227,7 +228,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
             AddProperySetCommand = new RelayCommand(OnAddPropertySet, OnCanAddPropertySet);
             RemoveProperySetCommand = new RelayCommand(OnRemovePropertySet, OnCanRemovePropertySet);
             ChangeSelectionCommand = new RelayCommand(OnTreeViewChangeSelection);
-            LoadPropertiesDataCommand = new RelayCommand((_) => { OnLoadPropertiesInfoAsync(); });
+            LoadPropertiesDataCommand = new RelayCommand((e) => { _ = OnLoadPropertiesInfoAsync(); });
             TerminateCommand = new RelayCommand(OnTerminate);
             ExpandAllTree_1Command = new RelayCommand(OnExpandTree_1All);
             CollapseAllTree_1Command = new RelayCommand(OnCollapseTree_1All);
@@ -503,53 +504,58 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         }
 
         /// <summary>
-        /// async void, so callers cannot await it or catch its exceptions. An exception from the
-        /// factory skips EndLoading and leaves LoadingPropertiesInfo true.
+        /// Callers may await it to see a failed request. EndLoading runs even when the factory
+        /// throws, so LoadingPropertiesInfo is cleared.
         /// </summary>
-        public async void OnLoadPropertiesInfoAsync()
+        public async Task OnLoadPropertiesInfoAsync()
         {
             InitLoading();
 
-            int count = PropertyInfoToLoadCount();
-            int counter = 0;
-            foreach (PropertySetUI item in PropertySets)
+            try
             {
-                foreach (PropertyUI property in item.Properties)
+                int count = PropertyInfoToLoadCount();
+                int counter = 0;
+                foreach (PropertySetUI item in PropertySets)
                 {
-                    if (property.Selected && !property.DataExtLoaded)
+                    foreach (PropertyUI property in item.Properties)
                     {
-                        // Awaited one at a time, so requests run in order and progress rises
-                        // steadily.
-                        IfcPropertyInfoEx info = await IfcPropertyInfoExFactory.CreateAsync(property.Uri, _dictionaryURI);
-                        property.AddDataExt(info.GetDescription());
-
-                        // Percentage of the selected, not-yet-loaded properties done so far,
-                        // counted when the run started. With 3 to load, the steps are 33, 66 and
-                        // 100. The division runs only after at least one match, so count is never
-                        // zero here.
-                        ProcessCounterProgress = (int)(++counter / (double)count * 100);
-                        ProcessTextProgress = ProcessCounterProgress + "%";
-
-                        // Cancel is checked only after the awaited request for the current
-                        // property has finished. A request already in flight is never interrupted.
-                        if (_terminate)
+                        if (property.Selected && !property.DataExtLoaded)
                         {
-                            break;
+                            // Awaited one at a time, so requests run in order and progress rises
+                            // steadily.
+                            IfcPropertyInfoEx info = await IfcPropertyInfoExFactory.CreateAsync(property.Uri, _dictionaryURI);
+                            property.AddDataExt(info.GetDescription());
+
+                            // Percentage of the selected, not-yet-loaded properties done so far,
+                            // counted when the run started. With 3 to load, the steps are 33, 66 and
+                            // 100. The division runs only after at least one match, so count is never
+                            // zero here.
+                            ProcessCounterProgress = (int)(++counter / (double)count * 100);
+                            ProcessTextProgress = ProcessCounterProgress + "%";
+
+                            // Cancel is checked only after the awaited request for the current
+                            // property has finished. A request already in flight is never interrupted.
+                            if (_terminate)
+                            {
+                                break;
+                            }
                         }
                     }
-                }
 
-                // The inner break leaves only the property loop, so the flag is tested again here
-                // to stop the set loop too.
-                if (_terminate)
-                {
-                    break;
+                    // The inner break leaves only the property loop, so the flag is tested again here
+                    // to stop the set loop too.
+                    if (_terminate)
+                    {
+                        break;
+                    }
                 }
             }
-
-            // Also runs after a cancel. It clears the flag so the next run starts uncancelled, and
-            // it re-raises AnyPropertyInfoToLoad, which has no setter of its own.
-            EndLoading();
+            finally
+            {
+                // Also runs after a cancel. It clears the flag so the next run starts uncancelled, and
+                // it re-raises AnyPropertyInfoToLoad, which has no setter of its own.
+                EndLoading();
+            }
         }
         #endregion
     }
