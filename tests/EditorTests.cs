@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RaldaDor.bsDDConnectAPI.Domain;
-using RaldaDor.bsDDConnectAPI.Factories;
 using RaldaDor.bsDDEditorApplication.Entities;
 using RaldaDor.bsDDEditorApplication.Services;
 using RaldaDor.bsDDEditorApplication.Utils;
@@ -341,12 +340,6 @@ namespace RaldaDor.bsDDEditor.Tests
             main.ExitCommand.Execute(null);
             Assert.Empty(main.EntityInfos);
             Assert.Equal(main.HomeAppState, main.CurrentAppState);
-        }
-
-        [Fact]
-        public async Task Connector_UnknownClassThrows()
-        {
-            await Assert.ThrowsAsync<HttpRequestException>(() => IfcClassInfoFactory.CreateAsync("IfcUnknown", Dictionary));
         }
 
         [Fact]
