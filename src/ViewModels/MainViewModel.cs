@@ -193,9 +193,9 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         /// This overload sets only the dictionary URI. It does not call LoadCommands, so
         /// ExitCommand stays null, and CurrentAppState stays 0 rather than the home state.
         /// </summary>
-        public MainViewModel(string directoryURI)
+        public MainViewModel(string dictionaryURI)
         {
-            _dictionaryURI = directoryURI;
+            _dictionaryURI = dictionaryURI;
         }
 
         /// <summary>
@@ -284,14 +284,14 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
             ClassData classData = GetClassData(wizardViewModel);
             // The same ClassData is mapped twice, once per mode. Each file is written only when
             // its mapping has sets, so a class may produce a .pset, a .qset, both, or neither.
-            ClassToJson psetClasssToJson = MapperService.Map(classData, MapperService.ClassToJsonMode.Properties);
-            if (psetClasssToJson.HasPropertySets())
+            ClassToJson psetClassToJson = MapperService.Map(classData, MapperService.ClassToJsonMode.Properties);
+            if (psetClassToJson.HasPropertySets())
             {
                 // The file name comes from the class name alone. Saving the same class again
                 // overwrites its earlier file, and ManageFileInfo then refreshes the existing row
                 // instead of adding one.
                 string filePath = Path.Combine(PrjLocationPath, PsetFolder, wizardViewModel.ClassName + ".pset");
-                SerializeService.Serialize(filePath, psetClasssToJson);
+                SerializeService.Serialize(filePath, psetClassToJson);
                 ManageFileInfo(filePath);
             }
             ClassToJson qsetClassToJson = MapperService.Map(classData, MapperService.ClassToJsonMode.Quantities);
@@ -442,14 +442,14 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         /// </summary>
         public bool AskConfirm(WizardViewModel wizardViewModel)
         {
-            bool psetPsesent = wizardViewModel.PropertySets.Any(e => e.Name.StartsWith(k_pset_prefix));
-            bool qsetPsesent = wizardViewModel.PropertySets.Any(e => e.Name.StartsWith(k_qto_prefix));
+            bool psetPresent = wizardViewModel.PropertySets.Any(e => e.Name.StartsWith(k_pset_prefix));
+            bool qsetPresent = wizardViewModel.PropertySets.Any(e => e.Name.StartsWith(k_qto_prefix));
 
-            if(psetPsesent && File.Exists(Path.Combine(PrjLocationPath, PsetFolder, wizardViewModel.ClassName + ".pset")))
+            if(psetPresent && File.Exists(Path.Combine(PrjLocationPath, PsetFolder, wizardViewModel.ClassName + ".pset")))
             {
                 return true;
             }
-            if (qsetPsesent && File.Exists(Path.Combine(PrjLocationPath, QsetFolder, wizardViewModel.ClassName + ".qset")))
+            if (qsetPresent && File.Exists(Path.Combine(PrjLocationPath, QsetFolder, wizardViewModel.ClassName + ".qset")))
             {
                 return true;
             }

@@ -314,7 +314,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         /// </summary>
         private void SetInfo(object e)
         {
-            CurrentTreeSelectedItem = e is PropertyUI ifcDataPropertyInfo ? ifcDataPropertyInfo : null;
+            CurrentTreeSelectedItem = e is PropertyUI property ? property : null;
         }
 
         /// <summary>
@@ -322,20 +322,20 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         /// PropertyUI objects, along with their selection and loaded extra data. Sets no longer
         /// chosen are dropped, and newly chosen sets are built fresh from the class info.
         /// </summary>
-        private void Syncronize()
+        private void Synchronize()
         {
-            var _remaining = PropertySets.ToList();
+            var remaining = PropertySets.ToList();
             PropertySets.Clear();
             // Keeps only the sets whose name is still in the chosen list.
-            _remaining.RemoveAll(x => PropertySetNamesAdded.Select(y => y).Contains(x.Name) == false);
-            foreach (PropertySetUI item in _remaining)
+            remaining.RemoveAll(x => PropertySetNamesAdded.Select(y => y).Contains(x.Name) == false);
+            foreach (PropertySetUI item in remaining)
             {
                 PropertySets.Add(item);
             }
             // Builds only the chosen names that had no existing entry.
             foreach (var item 
                 in PropertySetNamesAdded.Where(
-                    p => _remaining.Any(p2 => p2.Name == p) == false))
+                    p => remaining.Any(p2 => p2.Name == p) == false))
             {
                 var properties = _ifcClassInfo.GetProperties(item);
                 List<PropertyUI> ps = new List<PropertyUI>();
@@ -486,7 +486,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
         /// </summary>
         public void OnProperties()
         {
-            Syncronize();
+            Synchronize();
         }
         #endregion
 
