@@ -73,7 +73,7 @@ namespace RaldaDor.bsDDEditorApplication.Services
             classToJson.ClassUri = classData.Uri;
             // The prefix match is case-sensitive, so a set named "pset_Wall" is left out in
             // Properties mode. A set with a null Name throws here.
-            var filteredPropertySets = classData.PropertySets.Where(e => e.Name.StartsWith(mode == ClassToJsonMode.Properties ? "Pset_" : "Qto_")).Select(e => e).ToList();
+            var filteredPropertySets = classData.PropertySets.Where(e => e.Name.StartsWith(mode == ClassToJsonMode.Properties ? "Pset_" : "Qto_")).ToList();
             classToJson.PropertySets = new PropertySetToJson[filteredPropertySets.Count()];
             for (int i = 0; i < classToJson.PropertySets.Length; i++)
             {

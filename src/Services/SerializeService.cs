@@ -13,7 +13,6 @@ namespace RaldaDor.bsDDEditorApplication.Services
         {
             try
             {
-                var serializer = new JsonSerializer();
                 var json = JsonConvert.SerializeObject(data, Formatting.Indented);
                 // StreamWriter creates the file or overwrites an existing one.
                 using (var sw = new StreamWriter(filePath))

@@ -183,7 +183,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
             // without any already-chosen name.
             var names = PropertySetNames.ToList();
             PropertySetNames.Clear();
-            names.RemoveAll(x => PropertySetNamesAdded.Select(y => y).Contains(x));
+            names.RemoveAll(x => PropertySetNamesAdded.Contains(x));
             foreach (var val in names)
             {
                 PropertySetNames.Add(val);
@@ -327,7 +327,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
             var remaining = PropertySets.ToList();
             PropertySets.Clear();
             // Keeps only the sets whose name is still in the chosen list.
-            remaining.RemoveAll(x => PropertySetNamesAdded.Select(y => y).Contains(x.Name) == false);
+            remaining.RemoveAll(x => PropertySetNamesAdded.Contains(x.Name) == false);
             foreach (PropertySetUI item in remaining)
             {
                 PropertySets.Add(item);
