@@ -18,8 +18,8 @@ using Filter = RaldaDor.bsDDEditorApplication.ViewModels.WizardViewModel.Filter;
 namespace RaldaDor.bsDDEditor.Tests
 {
     /// <summary>
-    /// The jobs of ../shared/jobs.md, in their order, then the rules they rest on. The view models
-    /// are joined as the console start joins them, against the stand-in service.
+    /// A test for each of the editor's jobs, in their order, then the rules they rest on. The view
+    /// models are joined as the console start joins them, against the stand-in service.
     /// </summary>
     [Collection("Editor")]
     public class EditorTests
