@@ -44,7 +44,7 @@ namespace RaldaDor.bsDDEditorApplication.ViewModels
 
         #endregion
 
-        #region XMLFolders
+        #region Set Folders
 
         public string PsetFolder { get { return k_pset_folder; } }
         public string QsetFolder { get { return k_qset_folder; } }
